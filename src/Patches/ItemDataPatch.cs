@@ -14,7 +14,7 @@ namespace CombatOverhaul.Patches
     internal class ItemDataPatch
     {
         [HarmonyPostfix]
-        [HarmonyPatch(nameof(ItemDrop.ItemData.GetTooltip), new System.Type[] { typeof(ItemDrop.ItemData), typeof(int), typeof(bool) })]
+        [HarmonyPatch(nameof(ItemDrop.ItemData.GetTooltip), new global::System.Type[] { typeof(ItemDrop.ItemData), typeof(int), typeof(bool) })]
         public static void GetTooltipPostfix(ref string __result, ItemDrop.ItemData item, int qualityLevel, bool crafting)
         {
             if (item.IsWeapon())

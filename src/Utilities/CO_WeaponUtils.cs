@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace CombatOverhaul.Utilities
 {
-    internal class CO_WeaponUtils
+    internal static class CO_WeaponUtils
     {
         /// <summary>
         /// None (100) is the "not recognised" result every checker returns. Values must stay three
@@ -218,7 +218,7 @@ namespace CombatOverhaul.Utilities
         }
 
         // CO_118_3 weaponType_attackType
-        public static string[] GetAttackCode(HitData hitData)
+        public static string[] GetAttackCode(this HitData hitData)
         {
             // Needs exactly three digits, then one digit. An attack type of 10 or more, or a
             // weapon id outside 100–999, yields no match. The braces match literally because they
@@ -257,7 +257,7 @@ namespace CombatOverhaul.Utilities
         /// With scaling on, skillFactor 1 keeps the full bonus and 0 halves it. Bonus 3 at skill
         /// 0.5 gives (1.5 × 3) / 2 = 2.25 before the melee or ranged modifier.
         /// </summary>
-        public static float CalculateBackstabBonus(float backstabBonus, float skillFactor, bool isRanged = false)
+        public static float CalculateBackstabBonus(this float backstabBonus, float skillFactor, bool isRanged = false)
         {
             float newBackstabBonus = backstabBonus;
 
@@ -276,7 +276,7 @@ namespace CombatOverhaul.Utilities
         /// <summary>
         /// Shows the full multiplier, unlike GetCriticalBonus. A sword shows 2.2.
         /// </summary>
-        public static float GetTooltipCriticalBonus(ItemDrop.ItemData itemData)
+        public static float GetTooltipCriticalBonus(this ItemDrop.ItemData itemData)
         {
             if (WeaponCriticalBonuses.TryGetValue(GetWeaponType(itemData), out var bonus))
                 return bonus;
@@ -312,7 +312,7 @@ namespace CombatOverhaul.Utilities
         /// <summary>
         /// A weapon type with no entry gets 1.2, which is more than the bow's fixed 1.
         /// </summary>
-        public static float GetFlankingBonus(ItemDrop.ItemData itemData)
+        public static float GetFlankingBonus(this ItemDrop.ItemData itemData)
         {
             if (WeaponFlankingBonuses.TryGetValue(GetWeaponType(itemData), out var bonus))
                 return bonus;
@@ -361,7 +361,7 @@ namespace CombatOverhaul.Utilities
         /// A null item returns None without running any checker. None is also the result when every
         /// checker fails.
         /// </summary>
-        public static int GetWeaponType(ItemDrop.ItemData itemData)
+        public static int GetWeaponType(this ItemDrop.ItemData itemData)
         {
             int weaponType = (int)WeaponType.None;
 
@@ -410,13 +410,13 @@ namespace CombatOverhaul.Utilities
                 return (int)WeaponType.None;
         }
 
-        public static bool IsSword(ItemDrop.ItemData itemData)
+        public static bool IsSword(this ItemDrop.ItemData itemData)
         {
             // Contains is ordinal and case-sensitive. itemData and m_shared must be non-null.
             return itemData.m_shared.m_name.Contains("_sword");
         }
 
-        public static bool IsKnife(ItemDrop.ItemData itemData)
+        public static bool IsKnife(this ItemDrop.ItemData itemData)
         {
             return itemData.m_shared.m_name.Contains("_knife");
         }
@@ -450,7 +450,7 @@ namespace CombatOverhaul.Utilities
             return itemData.m_shared.m_name.Contains("_axe");
         }
 
-        public static bool IsBattleaxe(ItemDrop.ItemData itemData)
+        public static bool IsBattleaxe(this ItemDrop.ItemData itemData)
         {
             return itemData.m_shared.m_name.Contains("_battleaxe");
         }
