@@ -44,7 +44,7 @@ public class Attack
 
     public AttackType m_attackType;
     public string m_attackAnimation = "";
-    public float m_attackHeight = 1f;
+    public float m_attackHeight = 0.5f;
     public float m_attackOffset;
     public float m_attackRange = 1.5f;
     public float m_attackAngle = 90f;

@@ -242,7 +242,7 @@ namespace UnityEngine
     /// </summary>
     public class Collider : Component
     {
-        public float radius = 0.5f;
+        public float radius = 1f;
 
         public Vector3 center => transform.position;
 
