@@ -289,7 +289,7 @@ namespace CombatOverhaul.Patches
                         skillMultiplier = __instance.GetWeapon().m_shared.m_backstabBonus * 3f;
                     }
 
-                    __instance.m_character.RaiseSkill(Skills.SkillType.Sneak, skillMultiplier);
+                    __instance.m_character.RaiseSkill(Skills.SkillType.Sneak, skillMultiplier * ConfigSettings.SneakAttackXPModifier.Value);
                 }
             }
 
@@ -443,7 +443,7 @@ namespace CombatOverhaul.Patches
                         skillMultiplier = __instance.GetWeapon().m_shared.m_backstabBonus * 3f;
                     }
 
-                    __instance.m_character.RaiseSkill(Skills.SkillType.Sneak, skillMultiplier);
+                    __instance.m_character.RaiseSkill(Skills.SkillType.Sneak, skillMultiplier * ConfigSettings.SneakAttackXPModifier.Value);
                 }
 
             }
@@ -522,7 +522,7 @@ namespace CombatOverhaul.Patches
                 HitData hitData = new HitData();
                 hitData.m_toolTier = __instance.m_weapon.m_shared.m_toolTier;
                 hitData.m_pushForce = __instance.m_weapon.m_shared.m_attackForce * __instance.m_forceMultiplier;
-                hitData.m_backstabBonus = CO_WeaponUtils.CalculateBackstabBonus(__instance.m_weapon.m_shared.m_backstabBonus, __instance.m_character.GetSkillFactor(Skills.SkillType.Sneak), false);
+                hitData.m_backstabBonus = CO_WeaponUtils.CalculateBackstabBonus(__instance.m_weapon.m_shared.m_backstabBonus, __instance.m_character.GetSkillFactor(Skills.SkillType.Sneak), true);
                 hitData.m_staggerMultiplier = __instance.m_staggerMultiplier;
                 hitData.m_damage.Add(__instance.m_weapon.GetDamage(), 1);
                 hitData.m_statusEffect = __instance.m_weapon.m_shared.m_attackStatusEffect ? __instance.m_weapon.m_shared.m_attackStatusEffect.name : "";

@@ -53,10 +53,10 @@ namespace CombatOverhaul.Patches
             }
             // A dot product of hit direction with forward above -arc means the hit is outside the
             // protected front cone. With arc 0.707 about 45 degrees each side is covered. Such
-            // hits report blocked without any block processing.
+            // hits are not blocked.
             if (Vector3.Dot(hit.m_dir, __instance.transform.forward) > -(shieldProtectionArc)) // FRONT ARC
             {
-                __result = true;
+                __result = false;
                 return false;
             }
 

@@ -1,3 +1,4 @@
+using CombatOverhaul.Utilities;
 using HarmonyLib;
 
 using UnityEngine;
@@ -38,7 +39,7 @@ namespace CombatOverhaul.Patches
             // seconds. The check runs before vanilla updates m_backstabTime.
             if (destructible is Character character && (bool)__instance.m_owner && awardSkill && __instance.m_owner.IsPlayer() && __instance.m_backstabBonus > 1f && character.m_baseAI != null && !character.m_baseAI.IsAlerted() && Time.time - character.m_backstabTime > 300f)
             {
-                __instance.m_owner.RaiseSkill((Skills.SkillType)101, 3f);
+                __instance.m_owner.RaiseSkill((Skills.SkillType)101, 3f * ConfigSettings.SneakAttackXPModifier.Value);
             }
         }
     }
