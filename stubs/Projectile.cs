@@ -7,7 +7,7 @@ public class Projectile : MonoBehaviour, IProjectile
     public Character m_owner;
     public Vector3 m_vel;
     public float m_hitNoise;
-    public HitData m_damage;
+    public HitData m_hitData;
     public ItemDrop.ItemData m_weapon;
     public float m_backstabBonus = 1f;
     public float m_aoe;
@@ -17,7 +17,7 @@ public class Projectile : MonoBehaviour, IProjectile
         m_owner = owner;
         m_vel = velocity;
         m_hitNoise = hitNoise;
-        m_damage = hitData;
+        m_hitData = hitData;
         m_weapon = item;
         if (hitData != null)
             m_backstabBonus = hitData.m_backstabBonus;
@@ -36,8 +36,8 @@ public class Projectile : MonoBehaviour, IProjectile
         IDestructible destructible = hitObject ? hitObject.GetComponent<IDestructible>() : null;
         if (destructible != null && IsValidTarget(destructible, ref hitCharacter))
         {
-            m_damage.m_point = hitPoint;
-            destructible.Damage(m_damage);
+            m_hitData.m_point = hitPoint;
+            destructible.Damage(m_hitData);
         }
     }
 
@@ -56,8 +56,8 @@ public class Projectile : MonoBehaviour, IProjectile
             IDestructible destructible = FindHitObject(collider).GetComponent<IDestructible>();
             if (destructible != null && IsValidTarget(destructible, ref hitCharacter))
             {
-                m_damage.m_point = hitPoint;
-                destructible.Damage(m_damage);
+                m_hitData.m_point = hitPoint;
+                destructible.Damage(m_hitData);
                 didDamage = true;
             }
         }
