@@ -10,7 +10,7 @@ namespace CombatOverhaul.Tests
 {
     public class StartTests
     {
-        public static void AddOnPostfix()
+        private static void AddOnPostfix()
         {
         }
 
