@@ -170,7 +170,6 @@ namespace BepInEx.Configuration
                 value = configDescription.AcceptableValues.Clamp(value);
 
             ConfigEntry<T> entry = new ConfigEntry<T> { Section = section, Key = key, Description = configDescription, Value = (T)value };
-            m_entries.RemoveAll(e => e.Section == section && e.Key == key);
             m_entries.Add(entry);
             Save();
             return entry;
