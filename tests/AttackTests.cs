@@ -113,13 +113,16 @@ namespace CombatOverhaul.Tests
             Assert.Equal(3f, shot.m_backstabBonus, 3);
         }
 
-        [Fact]
-        public void ProjectileSneakHitRaisesSneakByTheXPModifier()
+        [Theory]
+        [InlineData(0f)]
+        [InlineData(2f)]
+        public void ProjectileSneakHitRaisesSneakByTheXPModifier(float aoe)
         {
             Host.Load();
             Player player = Host.SpawnPlayer();
             Character enemy = Host.SpawnUnawareEnemy(new Vector3(0f, 0f, 5f));
             Projectile arrow = new GameObject("Arrow").AddComponent<Projectile>();
+            arrow.m_aoe = aoe;
             HitData hit = Host.Hit("", Vector3.forward, pierce: 10f);
             hit.m_backstabBonus = 2f;
             arrow.Setup(player, Vector3.forward, 0f, hit, null);

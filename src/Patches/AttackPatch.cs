@@ -537,9 +537,8 @@ namespace CombatOverhaul.Patches
                     hitData.m_pushForce += ammoItem.m_shared.m_attackForce;
                     if (ammoItem.m_shared.m_attackStatusEffect != null)
                     {
-                        // An ammo status effect replaces the weapon's name, which also drops the
-                        // attack code appended above.
-                        hitData.m_statusEffect = ammoItem.m_shared.m_attackStatusEffect.name;
+                        // An ammo status effect replaces the weapon's name; the attack code is kept.
+                        hitData.m_statusEffect = ammoItem.m_shared.m_attackStatusEffect.name + CO_WeaponUtils.AttackToCode(__instance);
                     }
                     if (!ammoItem.m_shared.m_blockable)
                     {

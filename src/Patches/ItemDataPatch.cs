@@ -40,7 +40,8 @@ namespace CombatOverhaul.Patches
             if (index > -1)
             {
                 Player player = Player.m_localPlayer;
-                // The flag is set from the Bow item type, not from a knife check.
+                // The flag is CalculateBackstabBonus's isRanged: a bow shows the ranged figure its
+                // shots get, a knife the melee one.
                 bool dagger = item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Bow;
                 // Skill 101 is the custom skill trained by sneak hits in ProjectilePatch; requires
                 // a local player.

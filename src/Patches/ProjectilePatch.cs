@@ -9,7 +9,7 @@ namespace CombatOverhaul.Patches
     internal class ProjectilePatch
     {
         /// <summary>
-        /// Prefix that repeats the vanilla target and AOE checks only to decide whether to award
+        /// Prefix that repeats the vanilla target check only to decide whether to award
         /// the custom skill; it returns void, so the original OnHit still runs.
         /// </summary>
         [HarmonyPrefix]
@@ -22,9 +22,9 @@ namespace CombatOverhaul.Patches
             bool wet = false;
             if (__instance.m_aoe > 0f)
             {
-                // For AOE projectiles awardSkill is taken from DoAOE, so the skill is only trained
-                // when the area hit something.
-                __instance.DoAOE(hitPoint, ref wet, ref awardSkill);
+                // The original OnHit applies the area damage, so only the hit object is checked
+                // here.
+                awardSkill = destructible != null && __instance.IsValidTarget(destructible, ref wet);
             }
             else if (destructible != null)
             {
