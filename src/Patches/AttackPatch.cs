@@ -135,7 +135,7 @@ namespace CombatOverhaul.Patches
 
                 // avgPoint holds the sum of every ray point on this object, so dividing by count
                 // gives the mean.
-                Vector3 averagePosition = hitPoint.avgPoint / (float)hitPoint.count;
+                Vector3 averagePosition = hitPoint.avgPoint / hitPoint.count;
                 Vector3 hitPosition = averagePosition;
                 switch (__instance.m_hitPointtype)
                 {

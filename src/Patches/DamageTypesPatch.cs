@@ -16,7 +16,7 @@ namespace CombatOverhaul.Patches
 
             // Damage squared over twice armour plus damage: 100 damage against 100 armour gives
             // 5000/150, about 33.
-            __result = (float)(0.5f * Mathf.Pow(dmg, 2) / (ac + 0.5f * dmg));
+            __result = 0.5f * Mathf.Pow(dmg, 2) / (ac + 0.5f * dmg);
             return false;
         }
     }

@@ -37,7 +37,7 @@ namespace CombatOverhaul.Patches
             // Mirrors the backstab rule: the owner must be a player, the projectile must have a
             // backstab bonus, and the target must be unalerted and not backstabbed in the last 300
             // seconds. The check runs before vanilla updates m_backstabTime.
-            if (destructible is Character character && (bool)__instance.m_owner && awardSkill && __instance.m_owner.IsPlayer() && __instance.m_backstabBonus > 1f && character.m_baseAI != null && !character.m_baseAI.IsAlerted() && Time.time - character.m_backstabTime > 300f)
+            if (destructible is Character character && __instance.m_owner && awardSkill && __instance.m_owner.IsPlayer() && __instance.m_backstabBonus > 1f && character.m_baseAI != null && !character.m_baseAI.IsAlerted() && Time.time - character.m_backstabTime > 300f)
             {
                 __instance.m_owner.RaiseSkill((Skills.SkillType)101, 3f * ConfigSettings.SneakAttackXPModifier.Value);
             }
