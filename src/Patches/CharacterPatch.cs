@@ -58,7 +58,7 @@ namespace CombatOverhaul.Patches
                     Attack.AttackType.Projectile => false,
                     Attack.AttackType.TriggerProjectile => false,
                     Attack.AttackType.Area => false,
-                    _ => (damageDone == 102 || ConfigSettings.EnableCustomFlankingBonus.Value)
+                    _ => (damageDone == (int)CO_WeaponUtils.WeaponType.Knife || ConfigSettings.EnableCustomFlankingBonus.Value)
                     && !(hit.m_backstabBonus > 1f && __instance.m_baseAI != null && !__instance.m_baseAI.IsAlerted() && (Time.time - __instance.m_backstabTime) > 300f)
                     && Vector3.Dot(hit.m_dir, __instance.transform.forward) > CO_WeaponUtils.GetFlankingAngle(damageDone),
                 };

@@ -43,9 +43,8 @@ namespace CombatOverhaul.Patches
                 // The flag is CalculateBackstabBonus's isRanged: a bow shows the ranged figure its
                 // shots get, a knife the melee one.
                 bool dagger = item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Bow;
-                // Skill 101 is the custom skill trained by sneak hits in ProjectilePatch; requires
-                // a local player.
-                float backstabBonus = item.m_shared.m_backstabBonus.CalculateBackstabBonus(player.GetSkillFactor((Skills.SkillType)101), dagger);
+                // Requires a local player.
+                float backstabBonus = item.m_shared.m_backstabBonus.CalculateBackstabBonus(player.GetSkillFactor(Skills.SkillType.Sneak), dagger);
 
                 string replaceString = $"$item_backstab: <color=orange>{item.m_shared.m_backstabBonus}x</color> <color=yellow>({backstabBonus:#.##}x)</color>";
                 tooltip = tooltip.Replace(oldBackstabText, replaceString);

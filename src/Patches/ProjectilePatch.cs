@@ -10,7 +10,7 @@ namespace CombatOverhaul.Patches
     {
         /// <summary>
         /// Prefix that repeats the vanilla target check only to decide whether to award
-        /// the custom skill; it returns void, so the original OnHit still runs.
+        /// Sneak skill; it returns void, so the original OnHit still runs.
         /// </summary>
         [HarmonyPrefix]
         [HarmonyPatch(nameof(Projectile.OnHit))]
@@ -39,7 +39,7 @@ namespace CombatOverhaul.Patches
             // seconds. The check runs before vanilla updates m_backstabTime.
             if (destructible is Character character && __instance.m_owner && awardSkill && __instance.m_owner.IsPlayer() && __instance.m_backstabBonus > 1f && character.m_baseAI != null && !character.m_baseAI.IsAlerted() && Time.time - character.m_backstabTime > 300f)
             {
-                __instance.m_owner.RaiseSkill((Skills.SkillType)101, 3f * ConfigSettings.SneakAttackXPModifier.Value);
+                __instance.m_owner.RaiseSkill(Skills.SkillType.Sneak, 3f * ConfigSettings.SneakAttackXPModifier.Value);
             }
         }
     }
