@@ -34,21 +34,20 @@ namespace CombatOverhaul.Patches
             //Reads combat overhaul parameters from hit data
             string[] attackCode = CO_WeaponUtils.GetAttackCode(hit);
             if (attackCode == null) return;
-            // Hits without a readable damage code and attack type are left to the normal damage
+            // Hits without a readable weapon type and attack type are left to the normal damage
             // path.
-            if (!int.TryParse(attackCode[0], out int swingDamageCode)) return;
+            if (!int.TryParse(attackCode[0], out int weaponType)) return;
             if (!int.TryParse(attackCode[1], out int swingType)) return;
 
-            //Resets code compliance value
+            // A blockable hit on a blocking target keeps its code for BlockAttack, which strips it.
             if (!__instance.IsBlocking() || !hit.m_blockable) CO_WeaponUtils.RemoveAttackCode(ref hit, attackCode[0], attackCode[1]);
 
 
-            int damageDone = swingDamageCode;
             Attack.AttackType attackType = (Attack.AttackType)swingType;
 
 
             // Staggered targets take the critical bonus and never the flanking or counter bonuses.
-            if (__instance.IsStaggering()) hit.ApplyModifier(CO_WeaponUtils.GetCriticalBonus(damageDone));
+            if (__instance.IsStaggering()) hit.ApplyModifier(CO_WeaponUtils.GetCriticalBonus(weaponType));
             else
             {
                 // Projectile and area attacks never flank; a backstab-eligible hit is also
@@ -58,15 +57,15 @@ namespace CombatOverhaul.Patches
                     Attack.AttackType.Projectile => false,
                     Attack.AttackType.TriggerProjectile => false,
                     Attack.AttackType.Area => false,
-                    _ => (damageDone == (int)CO_WeaponUtils.WeaponType.Knife || ConfigSettings.EnableCustomFlankingBonus.Value)
+                    _ => (weaponType == (int)CO_WeaponUtils.WeaponType.Knife || ConfigSettings.EnableCustomFlankingBonus.Value)
                     && !(hit.m_backstabBonus > 1f && __instance.m_baseAI != null && !__instance.m_baseAI.IsAlerted() && (Time.time - __instance.m_backstabTime) > 300f)
-                    && Vector3.Dot(hit.m_dir, __instance.transform.forward) > CO_WeaponUtils.GetFlankingAngle(damageDone),
+                    && Vector3.Dot(hit.m_dir, __instance.transform.forward) > CO_WeaponUtils.GetFlankingAngle(weaponType),
                 };
 
                 //Flanking
                 if (isFlankingHit)
                 {
-                    float flankingMultiplier = CO_WeaponUtils.GetFlankingBonus(damageDone);
+                    float flankingMultiplier = CO_WeaponUtils.GetFlankingBonus(weaponType);
                     if (flankingMultiplier > 1f)
                     {
                         hit.ApplyModifier(flankingMultiplier);
