@@ -40,11 +40,10 @@ namespace CombatOverhaul.Patches
             if (index > -1)
             {
                 Player player = Player.m_localPlayer;
-                // The flag is CalculateBackstabBonus's isRanged: a bow shows the ranged figure its
-                // shots get, a knife the melee one.
-                bool dagger = item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Bow;
+                // A bow shows the ranged figure its shots get, a knife the melee one.
+                bool isRanged = item.m_shared.m_itemType == ItemDrop.ItemData.ItemType.Bow;
                 // Requires a local player.
-                float backstabBonus = item.m_shared.m_backstabBonus.CalculateBackstabBonus(player.GetSkillFactor(Skills.SkillType.Sneak), dagger);
+                float backstabBonus = item.m_shared.m_backstabBonus.CalculateBackstabBonus(player.GetSkillFactor(Skills.SkillType.Sneak), isRanged);
 
                 string replaceString = $"$item_backstab: <color=orange>{item.m_shared.m_backstabBonus}x</color> <color=yellow>({backstabBonus:#.##}x)</color>";
                 tooltip = tooltip.Replace(oldBackstabText, replaceString);
