@@ -47,10 +47,10 @@ namespace CombatOverhaul.Patches
             float attackRange = __instance.m_attackRange;
 
             List<Attack.HitPoint> hitPoints = new List<Attack.HitPoint>();
-            HashSet<Skills.SkillType> resetSkills = new HashSet<Skills.SkillType>();
+            HashSet<Skills.SkillType> skillsToRaise = new HashSet<Skills.SkillType>();
 
 
-            int m_attackMask = __instance.m_hitTerrain ? Attack.m_attackMaskTerrain : Attack.m_attackMask;
+            int attackMask = __instance.m_hitTerrain ? Attack.m_attackMaskTerrain : Attack.m_attackMask;
 
             // The arc is swept around the yaw axis for horizontal swings and the pitch axis for
             // vertical ones; any other attack type casts every ray straight along the aim.
@@ -71,8 +71,8 @@ namespace CombatOverhaul.Patches
                 // The sphere cast is shortened by its radius so the sphere's far edge stops at the
                 // attack range rather than passing it.
                 RaycastHit[] raycastHits = __instance.m_attackRayWidth > 0 ?
-                    Physics.SphereCastAll(attackOrigin, __instance.m_attackRayWidth, attackDirection, Mathf.Max(0f, attackRange - __instance.m_attackRayWidth), m_attackMask, QueryTriggerInteraction.Ignore) :
-                    Physics.RaycastAll(attackOrigin, attackDirection, attackRange, m_attackMask, QueryTriggerInteraction.Ignore);
+                    Physics.SphereCastAll(attackOrigin, __instance.m_attackRayWidth, attackDirection, Mathf.Max(0f, attackRange - __instance.m_attackRayWidth), attackMask, QueryTriggerInteraction.Ignore) :
+                    Physics.RaycastAll(attackOrigin, attackDirection, attackRange, attackMask, QueryTriggerInteraction.Ignore);
 
 
                 // Hits are sorted nearest first so that stopping at the first valid hit, when
@@ -99,23 +99,23 @@ namespace CombatOverhaul.Patches
                         continue;
                     }
 
-                    GameObject gameObject = Projectile.FindHitObject(raycastHit.collider);
-                    if (gameObject == __instance.m_character.gameObject) continue;
+                    GameObject hitObject = Projectile.FindHitObject(raycastHit.collider);
+                    if (hitObject == __instance.m_character.gameObject) continue;
 
-                    Vagon component = gameObject.GetComponent<Vagon>();
+                    Vagon vagon = hitObject.GetComponent<Vagon>();
                     // A cart the attacker is attached to is skipped, so pulling one does not hit
                     // it.
-                    if (component && component.IsAttached(__instance.m_character)) continue;
+                    if (vagon && vagon.IsAttached(__instance.m_character)) continue;
 
-                    Character component2 = gameObject.GetComponent<Character>();
+                    Character hitCharacter = hitObject.GetComponent<Character>();
 
                     // Non-character objects are always hit; characters only when a player attacks
                     // or they are enemies, and not while dodge invincible against a dodgeable
                     // weapon.
-                    if (component2 == null || ((__instance.m_character.IsPlayer() || BaseAI.IsEnemy(__instance.m_character, component2)) &&
-                        (!__instance.m_weapon.m_shared.m_dodgeable || !component2.IsDodgeInvincible())))
+                    if (hitCharacter == null || ((__instance.m_character.IsPlayer() || BaseAI.IsEnemy(__instance.m_character, hitCharacter)) &&
+                        (!__instance.m_weapon.m_shared.m_dodgeable || !hitCharacter.IsDodgeInvincible())))
                     {
-                        __instance.AddHitPoint(hitPoints, gameObject, raycastHit.collider, hitPoint, raycastHit.distance);
+                        __instance.AddHitPoint(hitPoints, hitObject, raycastHit.collider, hitPoint, raycastHit.distance);
                         if (!__instance.m_hitThroughWalls)
                         {
                             break;
@@ -128,7 +128,7 @@ namespace CombatOverhaul.Patches
             Vector3 averagePoint = Vector3.zero;
             bool didHitTerrain = false;
             bool didHitCharacter = false;
-            bool isStaggeringHit = false;
+            bool isBackstabHit = false;
             foreach (var hitPoint in hitPoints)
             {
                 GameObject hitObject = hitPoint.go;
@@ -213,7 +213,7 @@ namespace CombatOverhaul.Patches
                         // since its last backstab, counts toward sneak skill gain later.
                         if (character && __instance.m_character.IsPlayer() && hitData.m_backstabBonus > 1f && character.m_baseAI != null && !character.m_baseAI.IsAlerted() && Time.time - character.m_backstabTime > 300f)
                         {
-                            isStaggeringHit = true;
+                            isBackstabHit = true;
                         }
                     }
                     destructible.Damage(hitData);
@@ -226,7 +226,7 @@ namespace CombatOverhaul.Patches
 
                     // Each skill is raised once per attack however many objects were hit, because
                     // the set removes duplicates.
-                    resetSkills.Add(skillType);
+                    skillsToRaise.Add(skillType);
 
                     // Without multi-hit only the first destructible in the list is damaged.
                     if (!__instance.m_multiHit)
@@ -270,13 +270,13 @@ namespace CombatOverhaul.Patches
                     UnityEngine.Object.Instantiate<GameObject>(__instance.m_weapon.m_shared.m_spawnOnHit, averagePoint, lookRotation).GetComponent<IProjectile>()?.Setup(__instance.m_character, Vector3.zero, __instance.m_attackHitNoise, null, __instance.m_weapon);
                 }
 
-                foreach (var skill in resetSkills)
+                foreach (var skill in skillsToRaise)
                 {
                     // Hitting a character raises the skill by 1.5 rather than 1.
                     __instance.m_character.RaiseSkill(skill, didHitCharacter ? 1.5f : 1f);
                 }
 
-                if (isStaggeringHit)
+                if (isBackstabHit)
                 {
                     float skillMultiplier = 1f;
                     if (__instance.m_attackType == Attack.AttackType.Projectile || __instance.m_attackType == Attack.AttackType.TriggerProjectile)
@@ -325,12 +325,12 @@ namespace CombatOverhaul.Patches
             Vector3 averageHitPosition = Vector3.zero;
             bool didHitDestructible = false;
             bool didHitCharacter = false;
-            bool isStaggeringHit = false;
+            bool isBackstabHit = false;
             var skillFactor = __instance.m_character.GetRandomSkillFactor(__instance.m_weapon.m_shared.m_skillType);
 
-            int m_attackMask = __instance.m_hitTerrain ? Attack.m_attackMaskTerrain : Attack.m_attackMask;
+            int attackMask = __instance.m_hitTerrain ? Attack.m_attackMaskTerrain : Attack.m_attackMask;
 
-            Collider[] hitColliders = Physics.OverlapSphere(triggerPoint, __instance.m_attackRayWidth, m_attackMask);
+            Collider[] hitColliders = Physics.OverlapSphere(triggerPoint, __instance.m_attackRayWidth, attackMask);
             HashSet<GameObject> foundObjects = new HashSet<GameObject>();
 
             foreach (Collider hitCollider in hitColliders)
@@ -400,7 +400,7 @@ namespace CombatOverhaul.Patches
                         didHitCharacter = true;
                         if (__instance.m_character.IsPlayer() && hitData.m_backstabBonus > 1f && (chara.m_baseAI != null && !chara.m_baseAI.IsAlerted() && Time.time - chara.m_backstabTime > 300f))
                         {
-                            isStaggeringHit = true;
+                            isBackstabHit = true;
                         }
                     }
                     destructible.Damage(hitData);
@@ -431,7 +431,7 @@ namespace CombatOverhaul.Patches
                     __instance.m_character.RaiseSkill(__instance.m_weapon.m_shared.m_skillType, didHitCharacter ? 1.5f : 1f);
                 }
 
-                if (isStaggeringHit)
+                if (isBackstabHit)
                 {
                     float skillMultiplier = 1f;
                     if (__instance.m_attackType == Attack.AttackType.Projectile || __instance.m_attackType == Attack.AttackType.TriggerProjectile)
@@ -487,22 +487,22 @@ namespace CombatOverhaul.Patches
                 vel = Mathf.Lerp(velMin, vel, __instance.m_attackDrawPercentage);
             }
             Vector3 position;
-            Vector3 vector;
-            __instance.GetProjectileSpawnPoint(out position, out vector);
+            Vector3 aimDirection;
+            __instance.GetProjectileSpawnPoint(out position, out aimDirection);
             Transform transform = __instance.m_character.transform;
             if (__instance.m_useCharacterFacing)
             {
                 Vector3 direction = Vector3.forward;
                 if (__instance.m_useCharacterFacingYAim)
                 {
-                    direction.y = vector.y;
+                    direction.y = aimDirection.y;
                 }
-                vector = transform.TransformDirection(direction);
+                aimDirection = transform.TransformDirection(direction);
             }
             if (__instance.m_launchAngle != 0f)
             {
-                Vector3 axis = Vector3.Cross(Vector3.up, vector);
-                vector = Quaternion.AngleAxis(__instance.m_launchAngle, axis) * vector;
+                Vector3 axis = Vector3.Cross(Vector3.up, aimDirection);
+                aimDirection = Quaternion.AngleAxis(__instance.m_launchAngle, axis) * aimDirection;
             }
             for (int i = 0; i < __instance.m_projectiles; i++)
             {
@@ -511,14 +511,14 @@ namespace CombatOverhaul.Patches
                     ZNetScene.instance.Destroy(__instance.m_weapon.m_lastProjectile);
                     __instance.m_weapon.m_lastProjectile = null;
                 }
-                Vector3 vector2 = vector;
-                Vector3 axis2 = Vector3.Cross(vector2, Vector3.up);
+                Vector3 projectileDirection = aimDirection;
+                Vector3 spreadAxis = Vector3.Cross(projectileDirection, Vector3.up);
                 // Each projectile gets its own random vertical and horizontal spread up to the
                 // accuracy angle in degrees.
-                Quaternion quaternion = Quaternion.AngleAxis(UnityEngine.Random.Range(-accuracy, accuracy), Vector3.up);
-                vector2 = Quaternion.AngleAxis(UnityEngine.Random.Range(-accuracy, accuracy), axis2) * vector2;
-                vector2 = quaternion * vector2;
-                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(prefab, position, Quaternion.LookRotation(vector2));
+                Quaternion horizontalSpread = Quaternion.AngleAxis(UnityEngine.Random.Range(-accuracy, accuracy), Vector3.up);
+                projectileDirection = Quaternion.AngleAxis(UnityEngine.Random.Range(-accuracy, accuracy), spreadAxis) * projectileDirection;
+                projectileDirection = horizontalSpread * projectileDirection;
+                GameObject projectile = UnityEngine.Object.Instantiate<GameObject>(prefab, position, Quaternion.LookRotation(projectileDirection));
                 HitData hitData = new HitData();
                 hitData.m_toolTier = __instance.m_weapon.m_shared.m_toolTier;
                 hitData.m_pushForce = __instance.m_weapon.m_shared.m_attackForce * __instance.m_forceMultiplier;
@@ -556,8 +556,8 @@ namespace CombatOverhaul.Patches
                 hitData.m_damage.Modify(skillFactor);
                 hitData.m_damage.Modify(__instance.GetLevelDamageFactor());
                 __instance.m_character.GetSEMan().ModifyAttack(__instance.m_weapon.m_shared.m_skillType, ref hitData);
-                gameObject.GetComponent<IProjectile>()?.Setup(__instance.m_character, vector2 * vel, noise, hitData, __instance.m_weapon);
-                __instance.m_weapon.m_lastProjectile = gameObject;
+                projectile.GetComponent<IProjectile>()?.Setup(__instance.m_character, projectileDirection * vel, noise, hitData, __instance.m_weapon);
+                __instance.m_weapon.m_lastProjectile = projectile;
             }
 
             return false;
@@ -592,10 +592,10 @@ namespace CombatOverhaul.Patches
         {
             if (CO_WeaponUtils.GetDamageTypes(weapon, attackAnimation, out HitData.DamageTypes damageTypes))
             {
-                float differentMods = hit.m_damage.m_blunt + hit.m_damage.m_slash + hit.m_damage.m_pierce;
-                hit.m_damage.m_blunt = differentMods;
-                hit.m_damage.m_slash = differentMods;
-                hit.m_damage.m_pierce = differentMods;
+                float physicalDamage = hit.m_damage.m_blunt + hit.m_damage.m_slash + hit.m_damage.m_pierce;
+                hit.m_damage.m_blunt = physicalDamage;
+                hit.m_damage.m_slash = physicalDamage;
+                hit.m_damage.m_pierce = physicalDamage;
 
                 hit.m_damage.m_blunt *= damageTypes.m_blunt;
                 hit.m_damage.m_slash *= damageTypes.m_slash;
