@@ -153,14 +153,14 @@ namespace CombatOverhaul.Patches
                 hit.m_pushForce *= pushDamageMultiplier;
                 if (attacker && perfectBlock)
                 {
-                    HitData pushbackHitDate = new HitData();
+                    HitData pushbackHitData = new HitData();
                     // Multiplied by 0 when shouldBlockAlert is set, so only parries of other
                     // attack types push the attacker back.
-                    pushbackHitDate.m_pushForce = currentBlocker.GetDeflectionForce() * (1 - pushDamageMultiplier) * (shouldBlockAlert ? 0 : 1);
-                    pushbackHitDate.m_dir = attacker.transform.position - __instance.transform.position;
-                    pushbackHitDate.m_dir.y = 0f;
-                    pushbackHitDate.m_dir.Normalize();
-                    attacker.Damage(pushbackHitDate);
+                    pushbackHitData.m_pushForce = currentBlocker.GetDeflectionForce() * (1 - pushDamageMultiplier) * (shouldBlockAlert ? 0 : 1);
+                    pushbackHitData.m_dir = attacker.transform.position - __instance.transform.position;
+                    pushbackHitData.m_dir.y = 0f;
+                    pushbackHitData.m_dir.Normalize();
+                    attacker.Damage(pushbackHitData);
                 }
             }
             __result = true;

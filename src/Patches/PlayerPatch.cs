@@ -16,17 +16,17 @@ namespace CombatOverhaul.Patches
         [HarmonyPatch(nameof(Player.RPC_UseStamina))]
         public static void RPC_UseStaminaPrefix(Player __instance, long sender, float v, ref float __state)
         {
-            float origStaminaRegenDelay = 0f;
-            // An overdraw extends the regen delay by deficit/regen seconds. It is capped to at
-            // least MinimumStamina/regen, which sets how far below zero the delay accounts for.
+            float extraStaminaRegenDelay = 0f;
+            // An overdraw extends the regen delay by deficit/regen seconds. It is capped at
+            // -MinimumStamina/regen, which sets how far below zero the delay accounts for.
             if (v > __instance.m_stamina) // Means will go into negatives
             {
-                origStaminaRegenDelay = (((__instance.m_stamina - v) / __instance.m_staminaRegen) * -1f);
-                float newStaminaRegenDelay = ((ConfigSettings.MinimumStamina.Value / __instance.m_staminaRegen) * -1f);
-                origStaminaRegenDelay = Mathf.Min(newStaminaRegenDelay, origStaminaRegenDelay);
+                extraStaminaRegenDelay = (((__instance.m_stamina - v) / __instance.m_staminaRegen) * -1f);
+                float maxStaminaRegenDelay = ((ConfigSettings.MinimumStamina.Value / __instance.m_staminaRegen) * -1f);
+                extraStaminaRegenDelay = Mathf.Min(maxStaminaRegenDelay, extraStaminaRegenDelay);
             }
 
-            __state = origStaminaRegenDelay;
+            __state = extraStaminaRegenDelay;
         }
 
         [HarmonyPostfix]
