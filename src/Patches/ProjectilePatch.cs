@@ -10,7 +10,7 @@ namespace CombatOverhaul.Patches
     {
         /// <summary>
         /// Prefix that repeats the vanilla target check only to decide whether to award
-        /// Sneak skill; it returns void, so the original OnHit still runs.
+        /// the Sneak skill; it returns void, so the original OnHit still runs.
         /// </summary>
         [HarmonyPrefix]
         [HarmonyPatch(nameof(Projectile.OnHit))]
